@@ -173,7 +173,7 @@ public class BusSelectionScriptNew : MonoBehaviour {
 
     public void BackButtonClicked()
     {
-        if(Advertisement.isReady())
+        if(Advertisement.IsReady())
         {
             Advertisement.Show();
         }

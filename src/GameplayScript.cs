@@ -368,6 +368,17 @@ public class GameplayScript : MonoBehaviour {
 		return minutes+" : "+seconds;
 	}
 
+    /// <summary>
+    /// The objective dialogue's OK: starts the run that Start froze.
+    /// </summary>
+    public void ObjectiveOkButtonClicked()
+    {
+        GameObject.Find("ObjectiveDialogue").SetActive(false);
+        isGameStarted = true;
+        Time.timeScale = 1;
+        ShowGameButtons();
+    }
+
     public void pausebuttonclicked()
     {
         

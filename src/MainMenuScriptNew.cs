@@ -60,6 +60,17 @@ public class MainMenuScriptNew : MonoBehaviour {
 
     }
 
+	public void GarageButtonClicked()
+	{
+		GameObject.Find("buttonclick").GetComponent<AudioSource>().Play();
+        foreach(GameObject each in Selections)
+        {
+            each.SetActive(false);
+        }
+        // Selections[1] is the garage; BusSelectionScriptNew's back button returns to Selections[0].
+        Selections[1].SetActive(true);
+    }
+
 	// Update is called once per frame
 	void Update () 
 	{
