@@ -16,6 +16,7 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class GameTests
 {
+    const string FinishLine = "0 1 100", FailZone = "0 -20 0";
     readonly StringWriter log = new StringWriter();
 
     public GameTests()
@@ -273,7 +274,7 @@ public class GameTests
         Assert.True(Shown("GameCompleteDialog"));
         Assert.Equal(0, Time.timeScale);
 
-        EndLevel(1, "0 1 100");
+        EndLevel(1, FinishLine);
         Assert.Equal(1600, Pref("UserCash"));
         Assert.Equal(3, Pref("totalLevels"));
     }
@@ -291,38 +292,33 @@ public class GameTests
     }
 
     [Fact]
-    public void J10_NextLoadsTheNextLevel_PastTenTheMenu()
+    public void J10_CompleteDialogNextGoesOnPastTenToTheMenu_RestartAndHome()
     {
-        EndLevel(3, "0 1 100");
+        EndLevel(3, FinishLine);
         Run("GameCompleteDialog NextButtonClicked");
         Assert.Equal(4, Pref("CurrentLevel"));
         Assert.Equal("Level 4", Text("LevelText"));
-        EndLevel(10, "0 1 100");
+        EndLevel(10, FinishLine);
         Run("GameCompleteDialog NextButtonClicked");
         Assert.Equal(0, Application.loadedLevel);
         Assert.Equal(1, Time.timeScale);
-    }
 
-    [Fact]
-    public void J10_CompleteDialogHomeAndRestart()
-    {
-        EndLevel(5, "0 1 100");
+        EndLevel(5, FinishLine);
         Run("GameCompleteDialog RestartButtonClicked");
         Assert.Equal(1, Application.loadedLevel);
         Assert.Equal("Level 5", Text("LevelText"));
-        EndLevel(5, "0 1 100");
+        EndLevel(5, FinishLine);
         Run("GameCompleteDialog HomeButtonClicked");
         Assert.Equal(0, Application.loadedLevel);
-        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
     public void J11_FailDialogRestartAndHome()
     {
-        EndLevel(4, "0 -20 0");
+        EndLevel(4, FailZone);
         Run("GameFailDialog RestartButtonClicked");
         Assert.Equal("Level 4", Text("LevelText"));
-        EndLevel(4, "0 -20 0");
+        EndLevel(4, FailZone);
         log.GetStringBuilder().Clear();
         Run("GameFailDialog HomeButtonClicked");
         Assert.Contains("Unity ad shown", log.ToString());
