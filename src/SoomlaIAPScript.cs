@@ -9,6 +9,6 @@ public class SoomlaIAPScript : IStoreAssets {
 
 	public PurchasableVirtualItem[] GetGoods()
 	{
-		return new PurchasableVirtualItem[] { new PurchasableVirtualItem ("No Ads Lifetime", NO_ADS_LIFETIME_PRODUCT_ID) };
+		return new PurchasableVirtualItem[] { new PurchasableVirtualItem (NO_ADS_LIFETIME_PRODUCT_ID) };
 	}
 }

@@ -14,12 +14,10 @@ namespace Soomla.Store
 
     public class PurchasableVirtualItem
     {
-        public string Name;
         public string ItemId;
 
-        public PurchasableVirtualItem(string name, string itemId)
+        public PurchasableVirtualItem(string itemId)
         {
-            Name = name;
             ItemId = itemId;
         }
     }

@@ -86,9 +86,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-
-        public bool CompareTag(string value) => gameObject.CompareTag(value);
 
         public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
     }
@@ -269,7 +266,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point, normal;
-        public Collider collider;
     }
 
     public static class Physics
@@ -304,7 +300,7 @@ namespace UnityEngine
                 if (near <= far && near > 0 && near < best)
                 {
                     best = near;
-                    hit = new RaycastHit { point = ray.origin + ray.direction * near, normal = normal, collider = box };
+                    hit = new RaycastHit { point = ray.origin + ray.direction * near, normal = normal };
                 }
             }
             return best < float.MaxValue;
