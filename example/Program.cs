@@ -219,8 +219,9 @@ public static class Host
                 Make("CoM", vehicle).transform.localPosition = new Vector3(0, 0.5f, 0);
             }
         }
-        vehicles.transform.GetChild(0).gameObject.AddComponent<Rigidbody>().isKinematic = true;
-        vehicles.transform.GetChild(0).gameObject.AddComponent<HeroFlyingScript>().turnFactor = 5;
+        GameObject transformer = vehicles.transform.GetChild(0).gameObject;
+        transformer.AddComponent<Rigidbody>().isKinematic = true;
+        transformer.AddComponent<HeroFlyingScript>().turnFactor = 5;
 
         GameObject objective = Make("ObjectiveDialogue");
         Add<Text>("LevelText", objective);
