@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each job of ../shared/JOBS.md run through the host's scenes as the program joins them: the game
+/// Each job of the game run through the host's scenes as the program joins them: the game
 /// starts on MainMenu, and buttons, keys, clicks and driving are the host's typed lines.
 /// </summary>
 public class GameTests
@@ -81,7 +81,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_MenuStartShowsTheButtonsAndDisablesTheLogoAfterFiveSeconds()
+    public void MenuStartShowsTheButtonsAndDisablesTheLogoAfterFiveSeconds()
     {
         PlayerPrefs.SetInt("ShowRateDialog", 1);
         Host.Load("MainMenu");
@@ -96,7 +96,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_RateDialogShowsOnEveryThirdStartUntilLiked()
+    public void RateDialogShowsOnEveryThirdStartUntilLiked()
     {
         PlayerPrefs.SetInt("AlreadyRated", 0);
         PlayerPrefs.SetInt("ShowRateDialog", 2);
@@ -124,7 +124,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J2_EscapeShowsAnAdAndTheExitDialog_NoGoesBack_YesQuits()
+    public void EscapeShowsAnAdAndTheExitDialog_NoGoesBack_YesQuits()
     {
         Run("key Escape");
         Assert.True(Shown("ExitDialog"));
@@ -141,14 +141,14 @@ public class GameTests
     }
 
     [Fact]
-    public void J3_MoreAppsOpensTheDeveloperPage()
+    public void MoreAppsOpensTheDeveloperPage()
     {
         Run("MainMenu MoreAppsButtonClicked");
         Assert.Contains("OpenURL: https://play.google.com/store/apps/dev?id=", log.ToString());
     }
 
     [Fact]
-    public void J4_PlayShowsTheLevelsWithTheUnlockedOnesOpen_BackShowsTheMenu()
+    public void PlayShowsTheLevelsWithTheUnlockedOnesOpen_BackShowsTheMenu()
     {
         PlayerPrefs.SetInt("totalLevels", 3);
         GameObject.Find("Loading").GetComponent<Image>().enabled = true;
@@ -164,7 +164,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_LevelButtonShowsWaitThenAnAdThenLoadsTheLevel()
+    public void LevelButtonShowsWaitThenAnAdThenLoadsTheLevel()
     {
         Run("MainMenu PlayButtonClicked", "LevelSelection LevelButtonClicked 4");
         Assert.Equal(5, Pref("CurrentLevel"));
@@ -183,7 +183,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J6_EachLevelSetsItsLayoutVehicleCameraTimeAndControls()
+    public void EachLevelSetsItsLayoutVehicleCameraTimeAndControls()
     {
         int[] child = { 0, 1, 0, 2, 0, 0, 0, 1, 2, 1 };
         float[] time = { 180, 300, 300, 300, 300, 360, 360, 360, 300, 300 };
@@ -223,7 +223,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_OkStartsTheCountdown_TimeOutEndsOnTheFailDialog()
+    public void OkStartsTheCountdown_TimeOutEndsOnTheFailDialog()
     {
         Level(1);
         Assert.False(Shown("ObjectiveDialogue"));
@@ -252,7 +252,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J8_FinishLinePaysAndUnlocksTheNextLevelOnlyFromTheHighest()
+    public void FinishLinePaysAndUnlocksTheNextLevelOnlyFromTheHighest()
     {
         PlayerPrefs.SetInt("totalLevels", 2);
         PlayerPrefs.SetInt("UserCash", 100);
@@ -280,7 +280,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_FailZoneStopsTheCameraAndEndsOnTheFailDialog()
+    public void FailZoneStopsTheCameraAndEndsOnTheFailDialog()
     {
         Level(1);
         Run("move transformer 0 -20 0");
@@ -292,7 +292,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J10_CompleteDialogNextGoesOnPastTenToTheMenu_RestartAndHome()
+    public void CompleteDialogNextGoesOnPastTenToTheMenu_RestartAndHome()
     {
         EndLevel(3, FinishLine);
         Run("GameCompleteDialog NextButtonClicked");
@@ -313,7 +313,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J11_FailDialogRestartAndHome()
+    public void FailDialogRestartAndHome()
     {
         EndLevel(4, FailZone);
         Run("GameFailDialog RestartButtonClicked");
@@ -326,7 +326,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J12_PauseFreezesTheCountdownUntilResumed_SoundAndPauseMenu()
+    public void PauseFreezesTheCountdownUntilResumed_SoundAndPauseMenu()
     {
         Level(1);
         Run("wait 1", "Gameplay pausebuttonclicked");
@@ -350,7 +350,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J13_ParachuteLowersGravityThenFreesTheTransformer()
+    public void ParachuteLowersGravityThenFreesTheTransformer()
     {
         Level(1);
         Run("Gameplay parachuteOn");
@@ -366,7 +366,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J14_CheckpointHidesWhenThePlayerPasses()
+    public void CheckpointHidesWhenThePlayerPasses()
     {
         Level(1);
         Run("move transformer 0 1 50");
@@ -375,7 +375,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J15_FlyingSteerSlidesSidewaysAndStopsAtZero()
+    public void FlyingSteerSlidesSidewaysAndStopsAtZero()
     {
         Level(1);
         Transform hero = GameObject.Find("transformer").transform;
@@ -391,7 +391,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J16_GarageBrowsesTheThreeBusesWithTheirLocksAndPrices()
+    public void GarageBrowsesTheThreeBusesWithTheirLocksAndPrices()
     {
         Garage(300);
         OnlyPanel("GaragePanel");
@@ -422,7 +422,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J17_BuyWithEnoughCash_NoAndTooLittleCashBringTheLockBack()
+    public void BuyWithEnoughCash_NoAndTooLittleCashBringTheLockBack()
     {
         Garage(1200);
         Run("Garage RightButtonClicked", "Garage BuyButtonClicked");
@@ -449,7 +449,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J18_SelectAnOpenBusGoesToTheLevels_ALockedOneAsksToBuy()
+    public void SelectAnOpenBusGoesToTheLevels_ALockedOneAsksToBuy()
     {
         Garage(0);
         Run("Garage SelectButtonClicked");
@@ -471,7 +471,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J19_FinishedVideoAdds500()
+    public void FinishedVideoAdds500()
     {
         Garage(300);
         Assert.True(Shown("Video"));
@@ -481,7 +481,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J20_UnlockAllChangesNothingUnpaid_PaidUnlocksEveryBusNowAndAtTheNextStart()
+    public void UnlockAllChangesNothingUnpaid_PaidUnlocksEveryBusNowAndAtTheNextStart()
     {
         Garage(0);
         Run("Garage RightButtonClicked", "Garage unlockAllButtonClicked");
@@ -505,7 +505,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J21_BackShowsAnAdAndTheMenu()
+    public void BackShowsAnAdAndTheMenu()
     {
         Garage(0);
         Run("Garage BackButtonClicked");
@@ -514,7 +514,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J22_ClickOnTheGroundPlacesTheTarget_ClickOnNothingLeavesIt()
+    public void ClickOnTheGroundPlacesTheTarget_ClickOnNothingLeavesIt()
     {
         Level(1);
         Transform target = GameObject.Find("Target").transform;
