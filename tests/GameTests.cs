@@ -257,7 +257,7 @@ public class GameTests
         PlayerPrefs.SetInt("totalLevels", 2);
         PlayerPrefs.SetInt("UserCash", 100);
         Level(2);
-        Run("move malcomBicycle 0 1 100");
+        Run("move malcomBicycle " + FinishLine);
         Assert.Equal(1100, Pref("UserCash"));
         Assert.Equal("Reward: 1000", Text("RewardText"));
         Assert.Equal(3, Pref("totalLevels"));
@@ -283,7 +283,7 @@ public class GameTests
     public void FailZoneStopsTheCameraAndEndsOnTheFailDialog()
     {
         Level(1);
-        Run("move transformer 0 -20 0");
+        Run("move transformer " + FailZone);
         Assert.False(Object.FindObjectOfType<VehicleCameraController>().enabled);
         Assert.True(Shown("FailImage"));
         Run("wait 4");
@@ -381,7 +381,7 @@ public class GameTests
         Transform hero = GameObject.Find("transformer").transform;
         float speed = 2 * hero.GetComponent<HeroFlyingScript>().turnFactor, x = hero.localPosition.x;
         Run("transformer RightButtonDown 2", "wait 1");
-        Assert.Equal(x + speed * 31 / 30, hero.localPosition.x, 3);
+        Assert.Equal(x + speed * 31 * Host.FrameSeconds, hero.localPosition.x, 3);
         Run("transformer LeftButtonDown 2", "wait 1");
         Assert.Equal(x, hero.localPosition.x, 3);
         hero.localEulerAngles = new Vector3(0, 0, 15);
