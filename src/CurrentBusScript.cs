@@ -102,10 +102,10 @@ public class CurrentBusScript : MonoBehaviour {
 
     }
 
-    void VehicleStatus( int VehicleStatus)
+    void VehicleStatus( int vehicle)
     {
         // Reads the same "Bus{n}Status" key that BusSelectionScriptNew writes.
-        statusVehicle = PlayerPrefs.GetInt("Bus" + VehicleStatus + "Status");
+        statusVehicle = PlayerPrefs.GetInt("Bus" + vehicle + "Status");
 
         
     }
